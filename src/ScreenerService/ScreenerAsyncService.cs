@@ -6,7 +6,7 @@ using Talrotro.FunctionBuilder.Common.Tuples;
 using Talrotro.FunctionBuilder.Metadata.Data.Interfaces;
 using Talrotro.FunctionBuilder.Metadata.Interfaces;
 using EqnxsvcAdaptor;
-using Microsoft.Practices.Unity;
+using Unity;
 using Folder = EqnxsvcAdaptor.Folder;
 
 namespace ScreenerService
@@ -72,8 +72,8 @@ namespace ScreenerService
                 screens.ForEach(screen =>
                 {
                     Int32 id;
-                    // Screens whose id is not an integer are left out of the cache, but
-                    // Int32.Parse below still runs on them when the result is enumerated.
+                    // Screens whose id is not an integer are left out of the cache; Int32.Parse
+                    // below then fails on them inside the try, giving an empty pick-list.
                     if (Int32.TryParse(screen.Id, out id))
                     {
                         lock (_screenCache)
@@ -88,8 +88,7 @@ namespace ScreenerService
                 });
                 Logger.GetCurrentClassLogger().Info(String.Format("ScreenerAsyncService: GetSavedScreeners nScreens={0}, nCachedScreens={1}", screens.Count, _screenCache.Count));
 
-                // This projection is lazy, so parse errors or a null folder surface in the caller,
-                // outside the catch below.
+                // The projection runs here, so parse errors or a null folder reach the catch below.
                 return screens.Select(screen => new KeyDescriptionTuple
                 {
                     Key = screen.Name,
@@ -98,7 +97,7 @@ namespace ScreenerService
                     Action = KeyDescriptionActionEnum.Set,
                     Id = Int32.Parse(screen.Id),
                     ExtendedDescription = String.Empty,
-                });
+                }).ToList();
             }
             catch (Exception ex)
             {

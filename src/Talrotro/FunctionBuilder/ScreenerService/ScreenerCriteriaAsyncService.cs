@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Talrotro.FunctionBuilder.Common.Interfaces;
-using Microsoft.Practices.Unity;
+using Unity;
 using ScreenerService;
 
 namespace Talrotro.FunctionBuilder.ScreenerService

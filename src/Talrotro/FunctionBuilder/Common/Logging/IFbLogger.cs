@@ -1,0 +1,9 @@
+using NLog;
+
+namespace Talrotro.FunctionBuilder.Common.Logging
+{
+    public interface IFbLogger
+    {
+        Logger GetCurrentClassLogger();
+    }
+}

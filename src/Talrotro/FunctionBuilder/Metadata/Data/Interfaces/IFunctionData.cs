@@ -1,0 +1,6 @@
+namespace Talrotro.FunctionBuilder.Metadata.Data.Interfaces
+{
+    public interface IFunctionData
+    {
+    }
+}
